@@ -46,5 +46,9 @@ public sealed class WorldProgramsMod : Mod
         }
     }
 
-    public override void OnUnload() => _program?.Dispose();
+    public override void OnUnload()
+    {
+        _program?.Dispose();
+        Context.Tick.Post -= Report;
+    }
 }
